@@ -57,7 +57,15 @@ namespace OHWMonitor_Serial_Output
         private void SendSystemInfo()
         {
             message = cpuTemp;
-            port.Write(message);
+            try
+            {
+                port.Write(message);
+            }
+            catch (Exception)
+            {
+                button1_Click(this, EventArgs.Empty);
+                return;
+            }
             labelCPUTemp.Text = "CPU Temp: " + message;
         }
 
@@ -69,6 +77,8 @@ namespace OHWMonitor_Serial_Output
             }
             catch (Exception)
             {
+                toContinue = false;
+                buttonSerialToggle.Text = "Begin Serial Output";
             }
         }
 

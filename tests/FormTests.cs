@@ -102,6 +102,13 @@ public class FormTests
                 Task<int> received = device.ReadAsync(buffer, 0, buffer.Length);
                 Button toggle = Get<Button>(form, "buttonSerialToggle");
                 Label label = Get<Label>(form, "labelCPUTemp");
+                // A port that isn't there: Begin ends at once.
+                form.port.PortName = "COM4";
+                toggle.PerformClick();
+                Assert.False(form.toContinue);
+                Assert.Equal("Begin Serial Output", toggle.Text);
+
+                form.port.PortName = "COM3";
                 toggle.PerformClick();
                 Assert.True(form.port.IsOpen);
 
@@ -113,11 +120,19 @@ public class FormTests
                 toggle.PerformClick();
                 Assert.Equal("CPU Temp: ", label.Text);
                 Assert.False(form.port.IsOpen);
+
+                // The cable pulled while output runs: the next tick ends it.
+                toggle.PerformClick();
+                cable.Kill();
+                Assert.True(PumpUntil(() => !form.toContinue, 10));
+                Assert.Equal("Begin Serial Output", toggle.Text);
+                Assert.False(form.port.IsOpen);
             }
         }
         finally
         {
-            cable.Kill();
+            if (!cable.HasExited)
+                cable.Kill();
         }
     }
 

@@ -177,17 +177,17 @@ namespace OHWMonitor_Serial_Output
 
         private void comboBox1_SelectedIndexChanged(object sender, EventArgs e)
         {
-            string block = comboBoxCOM.SelectedItem.ToString();
+            string caption = comboBoxCOM.SelectedItem.ToString();
 
-            if (block.Contains("(COM"))
+            if (caption.Contains("(COM"))
             {
-                int indexA = block.IndexOf("(COM");
+                int indexCOM = caption.IndexOf("(COM");
 
                 port.Close();
                 toContinue = false;
                 buttonSerialToggle.Text = "Begin Serial Output";
                 labelCPUTemp.Text = "CPU Temp: ";
-                port.PortName = block.Substring(indexA + 1, (block.Length - indexA - 2));
+                port.PortName = caption.Substring(indexCOM + 1, (caption.Length - indexCOM - 2));
                 return;
 
             }
